@@ -387,11 +387,11 @@ public class AudioManager : MonoBehaviour
             percent += Time.unscaledDeltaTime * 1 / duration;
             if (b)
             {
-                bgSource[activeBgSourceIndex].volume = Mathf.Lerp(BGVolume, 0f, percent);
+                bgSource[activeBgSourceIndex].volume = Mathf.Lerp(0f, BGVolume, percent);
             }
             else
             {
-                bgSource[activeBgSourceIndex].volume = Mathf.Lerp(0f, BGVolume, percent);
+                bgSource[activeBgSourceIndex].volume = Mathf.Lerp(BGVolume, 0f, percent);
             }
 
             yield return null;

@@ -74,6 +74,7 @@ namespace UnityEngine
         /// </summary>
         public static void Step(float frame = 1f / 60)
         {
+            DestroyQueued();
             if (pendingScene != null)
             {
                 LoadNow();
@@ -129,6 +130,12 @@ namespace UnityEngine
                 }
             }
             Each(scripts, "LateUpdate");
+            DestroyQueued();
+        }
+
+        /// <summary>What was destroyed during the frame (or between frames) goes now.</summary>
+        static void DestroyQueued()
+        {
             while (destroyQueue.Count > 0)
             {
                 Object o = destroyQueue[0];

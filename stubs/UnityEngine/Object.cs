@@ -635,10 +635,14 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool Ready => waitFor != null ? waitFor.done : (realtime ? Time.unscaledTime : Time.time) >= until;
+        int frame = -1;
+
+        /// <summary>Resumes at most once a frame, and not in the frame it last ran.</summary>
+        internal bool Ready => frame != Time.frameCount && (waitFor != null ? waitFor.done : (realtime ? Time.unscaledTime : Time.time) >= until);
 
         internal void Advance()
         {
+            frame = Time.frameCount;
             waitFor = null;
             until = 0;
             while (!done && stack.Count > 0)

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,8 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.Reset();
+        Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+        PlayerGlobalSettings.instance = null;
     }
 
     public void Dispose()
@@ -23,5 +26,49 @@ public abstract class EngineTest : IDisposable
         var go = new GameObject(name);
         go.SetActive(false);
         return go;
+    }
+
+    protected static AudioClip Clip(string name) => new AudioClip { name = name };
+
+    /// <summary>The kept boot object: GlobalController with its settings, and the AudioManager under it.</summary>
+    protected static AudioManager Core(GameSettings settings = null)
+    {
+        GameObject boot = Inactive("GlobalController");
+        boot.AddComponent<GlobalController>().gameSettings = settings ?? ScriptableObject.CreateInstance<GameSettings>();
+        var audio = new GameObject("Audio");
+        audio.transform.SetParent(boot.transform);
+        AudioManager manager = audio.AddComponent<AudioManager>();
+        AudioFiles files = ScriptableObject.CreateInstance<AudioFiles>();
+        foreach (var field in typeof(AudioFiles).GetFields())
+        {
+            if (field.FieldType == typeof(AudioClip))
+            {
+                field.SetValue(files, Clip(field.Name));
+            }
+        }
+        files.punches = new[] { Clip("punch1"), Clip("punch2") };
+        files.bgThemes = new[]
+        {
+            new AudioFiles.SceneTheme { sceneName = "Menu", clip = Clip("menuTheme") },
+            new AudioFiles.SceneTheme { sceneName = "Arena", clip = Clip("arenaTheme") },
+        };
+        manager.audioFiles = files;
+        manager.oneShotSource = audio.AddComponent<AudioSource>();
+        manager.bgSource = new[] { audio.AddComponent<AudioSource>(), audio.AddComponent<AudioSource>() };
+        manager.UIVolume = 0.5f;
+        manager.shootVolume = 0.6f;
+        manager.effectVolume = 0.7f;
+        manager.BGVolume = 0.8f;
+        manager.changeBgCrossfadeDur = 1;
+        boot.SetActive(true);
+        return manager;
+    }
+
+    protected static void AddScenes(params string[] names)
+    {
+        foreach (string name in names)
+        {
+            Engine.AddScene(name, () => new GameObject(name + " root"));
+        }
     }
 }

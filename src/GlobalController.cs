@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// One per game, kept across scene loads; holds the game settings asset.
+/// </summary>
+public class GlobalController : MonoBehaviour
+{
+    public static GlobalController instance;
+    public GameSettings gameSettings;
+
+    void Awake()
+    {
+        if (instance != null && instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+}
