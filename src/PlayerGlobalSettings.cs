@@ -32,6 +32,8 @@ public class PlayerGlobalSettings
     public DateTime PremiumTime;
     public int CustomMenu;
     public bool IsStarterPurchased;
+    public int Coins;
+    public int Souls;
     public CharacterStore.HeroType selectedHero;
 
     [JsonIgnore] public CharacterStore.HeroType currentHero;

@@ -1,0 +1,8 @@
+namespace Ragdoll.Targets
+{
+    public enum TargetType
+    {
+        Player,
+        Bot
+    }
+}
