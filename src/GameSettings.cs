@@ -57,4 +57,5 @@ public class GameSettings : ScriptableObject
     public float timeToLoadSingle;
     public bool showPing;
     public float delayBeforeSceneLoad;
+    public string[] botLevels;
 }

@@ -1,3 +1,4 @@
+using Photon.Pun;
 using UnityEngine;
 
 /// <summary>
@@ -17,5 +18,13 @@ public class GlobalController : MonoBehaviour
         }
         instance = this;
         DontDestroyOnLoad(gameObject);
+    }
+
+    /// <summary>
+    /// Whether the actor is the local player.
+    /// </summary>
+    public bool IsLocal(int actor)
+    {
+        return PhotonNetwork.LocalPlayer.ActorNumber == actor;
     }
 }

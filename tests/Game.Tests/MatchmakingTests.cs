@@ -1,0 +1,221 @@
+using System.Linq;
+using Newtonsoft.Json;
+using Photon.Pun;
+using Photon.Realtime;
+using Ragdoll.Settings;
+using Ragdoll.Upgrades;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions.CharacterStore;
+using UnityEngine.UI.Extensions.Managers;
+using Xunit;
+
+public class MatchmakingTests : EngineTest
+{
+    LevelManager levels;
+    Launcher launcher;
+    AvatarManager avatars;
+    int menus;
+
+    /// <summary>The menu as the scene holds it, loaded through the boot object.</summary>
+    void Menu()
+    {
+        var settings = ScriptableObject.CreateInstance<GameSettings>();
+        settings.OverallMultiVersion = "7";
+        settings.timeToLoadSingle = 5;
+        settings.delayBeforeSceneLoad = 0.5f;
+        settings.botLevels = new[] { "Level1" };
+        settings.pvpLevels.sceneNames = new[] { "PvP1", "PvP2" };
+        Core(settings);
+        var bots = ScriptableObject.CreateInstance<BotSkinManager>();
+        bots.bots = new[] { ScriptableObject.CreateInstance<CharacterObject>() };
+        bots.bots[0].characterType = CharacterStore.HeroType.Rick;
+        Engine.AddResource("BotSkinManager", bots);
+        AddScenes("Level1", "PvP1", "PvP2");
+        Engine.AddScene("Menu", () =>
+        {
+            menus++;
+            GameObject go = Inactive("Launcher");
+            go.AddComponent<PhotonView>();
+            launcher = go.AddComponent<Launcher>();
+            launcher.settings = ScriptableObject.CreateInstance<ServerSettings>();
+            levels = go.AddComponent<LevelManager>();
+            levels.searchPanel = new GameObject("Searching");
+            avatars = go.AddComponent<AvatarManager>();
+            avatars.avatars = new[] { new GameObject("Me").AddComponent<Text>(), new GameObject("Them").AddComponent<Text>() };
+            go.SetActive(true);
+        });
+        SceneManager.LoadScene("Menu");
+        Engine.Step();
+    }
+
+    static string Scene => SceneManager.GetActiveScene().name;
+
+    [Fact]
+    public void PlayWithABotSetsUpgradesAndLoadsTheLevelAfterTheDelay()
+    {
+        Menu();
+        UpgradesData.Instance.localPlayer = new UpgradesList { health = 3, damage = 2 };
+        levels.PlayGame(1);
+        Assert.True(StaticSettings.IsThisGameThisBot);
+        Assert.Equal(3, UpgradesData.Instance.otherPlayer.health);
+        Engine.Run(0.4f);
+        Assert.Equal("Menu", Scene);
+        Engine.Run(0.2f);
+        Assert.Equal("Level1", Scene);
+    }
+
+    [Fact]
+    public void PlayOnlineCreatesARoomAndTheOpponentsUpgradesLoadTheArena()
+    {
+        Menu();
+        PlayerGlobalSettings.Instance.LoadSelectedCharacter();
+        levels.PlayGame(2);
+        Engine.Run(0.1f);
+        Assert.Equal("7", PhotonNetwork.GameVersion);
+        Assert.True(PhotonNetwork.InRoom && PhotonNetwork.IsMasterClient);
+        Assert.Equal("Man", avatars.avatars[0].text);
+
+        Player other = PhotonServer.JoinRemote();
+        Assert.Equal("SetUpgradeSettings", PhotonServer.ReceivedByOthers.Last().MethodName);
+        PhotonServer.Rpc(PhotonView.Get(avatars), "SetAvatar", other.ActorNumber, "Witcher");
+        string json = JsonConvert.SerializeObject(new UpgradesList { damage = 9 });
+        PhotonServer.Rpc(launcher.GetComponent<PhotonView>(), "SetUpgradeSettings", json, other.ActorNumber);
+        Engine.Run(0.1f);
+        Assert.Equal("Witcher", avatars.avatars[1].text);
+        Assert.Equal(9, UpgradesData.Instance.otherPlayer.damage);
+        Assert.False(PhotonNetwork.CurrentRoom.IsOpen);
+        Engine.Run(0.6f);
+        Assert.Equal("PvP1", Scene);
+    }
+
+    [Fact]
+    public void NobodyWithinTheWaitStartsABotMatchWithARandomBot()
+    {
+        Menu();
+        levels.PlayGame(2);
+        Engine.Run(5.1f);
+        Assert.False(PhotonNetwork.IsConnected);
+        Assert.True(StaticSettings.IsThisGameThisBot && PlayerGlobalSettings.Instance.isFromPvp);
+        Assert.Equal(CharacterStore.HeroType.Rick, BotSkinManager.GetBotObject().currentBot.characterType);
+        Engine.Run(0.6f);
+        Assert.Equal("Level1", Scene);
+    }
+
+    [Fact]
+    public void BackWhileSearchingOrATimeoutGoesBackToTheMenu()
+    {
+        Menu();
+        levels.PlayGame(2);
+        Engine.Run(0.1f);
+        launcher.BackButton();
+        Assert.False(levels.searchPanel.activeSelf);
+        Engine.Run(0.05f);
+        Assert.Equal(2, menus);
+        Assert.False(PhotonNetwork.IsConnected);
+
+        levels.PlayGame(2);
+        Engine.Run(0.1f);
+        PhotonServer.TimeOut();
+        Engine.Run(0.05f);
+        Assert.Equal(3, menus);
+
+        launcher.BackButton();
+        Engine.Step();
+        Assert.Equal(4, menus);
+    }
+
+    [Fact]
+    public void TheOpponentLeavingClosesTheRoomAndSearchesAgain()
+    {
+        Menu();
+        Player other = PhotonServer.OpenRemoteRoom();
+        levels.PlayGame(2);
+        Engine.Run(0.1f);
+        Assert.False(PhotonNetwork.IsMasterClient);
+        Assert.True(avatars.avatars[0].gameObject.activeSelf);
+        Room room = PhotonNetwork.CurrentRoom;
+        PhotonServer.LeaveRemote(other);
+        Engine.Step();
+        Assert.False(room.IsOpen);
+        Assert.False(avatars.avatars[0].gameObject.activeSelf);
+        Engine.Run(0.1f);
+        Assert.True(PhotonNetwork.InRoom && PhotonNetwork.IsMasterClient);
+        Assert.NotSame(room, PhotonNetwork.CurrentRoom);
+    }
+
+    [Fact]
+    public void LauncherBackFromPvpLeavesTheRoomOrConnectsAtOnce()
+    {
+        Menu();
+        levels.PlayGame(2);
+        Engine.Run(0.1f);
+        Room room = PhotonNetwork.CurrentRoom;
+        SceneManager.LoadScene("Menu");
+        Engine.Run(0.15f);
+        Assert.True(PhotonNetwork.InRoom);
+        Assert.NotSame(room, PhotonNetwork.CurrentRoom);
+
+        PhotonNetwork.Disconnect();
+        PlayerGlobalSettings.Instance.isFromPvp = true;
+        SceneManager.LoadScene("Menu");
+        Engine.Run(0.1f);
+        Assert.True(PhotonNetwork.InRoom);
+    }
+
+    EndBombsSpawner Spawner(int bombs)
+    {
+        GameObject bomb = Engine.Prefab("Bomb");
+        bomb.AddComponent<Rigidbody2D>();
+        GameObject pool = Inactive("Pool");
+        pool.AddComponent<ObjectPooler>().pools.Add(new ObjectPooler.Pool { prefab = bomb, size = bombs });
+        pool.SetActive(true);
+        GameObject go = Inactive("Bombs");
+        go.transform.position = new Vector3(10, 0, 0);
+        go.AddComponent<PhotonView>();
+        EndBombsSpawner spawner = go.AddComponent<EndBombsSpawner>();
+        spawner.bombPrefab = bomb;
+        spawner.delay = 1;
+        spawner.spawnDelay = 0.5f;
+        spawner.spawnStart = new Vector2(0, 5);
+        spawner.spawnSize = new Vector2(4, 2);
+        spawner.maxXForce = 0.5f;
+        go.SetActive(true);
+        return spawner;
+    }
+
+    static Rigidbody2D[] Fallen() => Object.FindObjectsOfType<Rigidbody2D>();
+
+    [Fact]
+    public void BombsFallInTheBoxOneEachDelayUntilThePoolRunsDry()
+    {
+        Spawner(3);
+        Engine.Run(0.95f, 0.05f);
+        Assert.Empty(Fallen());
+        Engine.Run(0.1f, 0.05f);
+        Rigidbody2D first = Assert.Single(Fallen());
+        Assert.InRange(first.position.x, 7.5f, 12.5f);
+        Assert.InRange(first.position.y, 4, 6);
+        Assert.InRange(first.velocity.x, -0.5f, 0.5f);
+        Engine.Run(0.55f, 0.05f);
+        Assert.Equal(2, Fallen().Length);
+        Engine.Run(3f, 0.05f);
+        Assert.Equal(3, Fallen().Length);
+    }
+
+    [Fact]
+    public void OnlineOnlyTheMasterRollsTheBombs()
+    {
+        Core();
+        PhotonServer.OpenRemoteRoom();
+        PhotonNetwork.ConnectUsingSettings();
+        PhotonNetwork.JoinRandomRoom();
+        EndBombsSpawner spawner = Spawner(2);
+        Engine.Run(1.5f, 0.05f);
+        Assert.Empty(Fallen());
+        PhotonServer.Rpc(spawner.GetComponent<PhotonView>(), "SpawnObject", 1f, 2f, 0f, 0.25f);
+        Engine.Step();
+        Assert.Equal(new Vector2(11, 2), Assert.Single(Fallen()).position);
+    }
+}
