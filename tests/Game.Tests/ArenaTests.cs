@@ -1,0 +1,272 @@
+using System.Linq;
+using ArtificialIntelligence;
+using Cinemachine;
+using Photon.Pun;
+using Photon.Realtime;
+using Ragdoll.HealthSystem;
+using Ragdoll.Roulette;
+using Ragdoll.Settings;
+using Ragdoll.Targets;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class ArenaTests : EngineTest
+{
+    MultiplayerManager manager;
+    string said = "";
+
+    static GameObject Hero(string name, TargetType type)
+    {
+        GameObject hero = Engine.Prefab(name);
+        hero.AddComponent<Target>().type = type;
+        hero.AddComponent<Health>().health = 100;
+        hero.AddComponent<PhotonView>();
+        hero.AddComponent<Rigidbody2D>();
+        if (type == TargetType.Player)
+        {
+            hero.AddComponent<Person.Player>();
+        }
+        else
+        {
+            hero.AddComponent<Bot>();
+        }
+        Engine.AddResource(name, hero);
+        return hero;
+    }
+
+    /// <summary>The arena scene as it holds the multiplayer manager, loaded by name.</summary>
+    void Arena(string scene, bool showPing = false)
+    {
+        var settings = ScriptableObject.CreateInstance<GameSettings>();
+        settings.showPing = showPing;
+        AudioManager audio = Core(settings);
+        Hero("Man", TargetType.Player);
+        Messenger.AddListener("startSpawn", () => said += "start");
+        Engine.AddScene(scene, () =>
+        {
+            new GameObject("Input").AddComponent<InputSelector>();
+            new GameObject("Roulette").AddComponent<RouletteModManager>();
+            GameObject go = Inactive("Multiplayer");
+            go.AddComponent<PhotonView>();
+            manager = go.AddComponent<MultiplayerManager>();
+            manager.left = new GameObject("Left").transform;
+            manager.left.position = new Vector3(-5, 0, 0);
+            manager.right = new GameObject("Right").transform;
+            manager.right.position = new Vector3(5, 0, 0);
+            manager.ping = new GameObject("Ping").AddComponent<Text>();
+            manager.inputBlocker = new GameObject("Blocker");
+            manager.raycaster = go.AddComponent<GraphicRaycaster>();
+            manager.counter = new GameObject("Counter").AddComponent<Text>();
+            manager.clock = new GameObject("Clock");
+            manager.results = go.AddComponent<ResultsHandler>();
+            manager.results.winPanel = new GameObject("Win");
+            manager.results.losePanel = new GameObject("Lose");
+            manager.results.winPanel.SetActive(false);
+            manager.results.losePanel.SetActive(false);
+            go.SetActive(true);
+        });
+        AddScenes("Menu");
+        SceneManager.LoadScene(scene);
+        Engine.Step();
+    }
+
+    static GameObject Local => Person.Player.LocalPlayerInstance;
+
+    [Fact]
+    public void OfflineTheHeroComesAtLeftAndTheCountStartsTheGame()
+    {
+        Arena("Level1");
+        Assert.Equal(new Vector3(-5, 0, 0), Local.transform.position);
+        Assert.Same(Local.GetComponent<Person.Player>(), Object.FindObjectOfType<InputSelector>().pl);
+        Assert.Equal(1, DailyQuestData.Instance.statistics["charPlayed:Man"]);
+        Assert.Equal("3", manager.counter.text);
+        Engine.Run(2.05f);
+        Assert.Equal("1", manager.counter.text);
+        Assert.True(manager.inputBlocker.activeSelf);
+        Assert.False(StaticSettings.IsGameStarted);
+        Engine.Run(1f);
+        Assert.True(StaticSettings.IsGameStarted);
+        Assert.False(manager.inputBlocker.activeSelf);
+        Assert.Equal("start", said);
+        Assert.Equal(4, AudioManager.instance.oneShotSource.oneShots.Count);
+        Assert.Equal(new long[] { 0, 100, 100, 100 }, Android.Vibrator.patterns.Last());
+    }
+
+    [Fact]
+    public void TheTutorialStartsWithTenHealth()
+    {
+        Arena("Tutorial_3.2");
+        Assert.Equal(10, Local.GetComponent<Health>().health);
+    }
+
+    [Fact]
+    public void ABotGamePutsTheStoredBotsPrefabAtItsPoint()
+    {
+        GameObject botPrefab = Hero("RickBot", TargetType.Bot);
+        var stored = ScriptableObject.CreateInstance<BotSkinManager>();
+        stored.bots = new[] { ScriptableObject.CreateInstance<UnityEngine.UI.Extensions.CharacterStore.CharacterObject>() };
+        stored.bots[0].characterType = CharacterStore.HeroType.Rick;
+        Engine.AddResource("BotSkinManager", stored);
+        StaticSettings.IsThisGameThisBot = true;
+        GameObject go = Inactive("BotCustomizer");
+        var customizer = go.AddComponent<BotCustomizer>();
+        Transform point = new GameObject("Point").transform;
+        point.position = new Vector3(4, 1, 0);
+        typeof(BotCustomizer).GetField("point", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(customizer, point);
+        typeof(BotCustomizer).GetField("allBots", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(customizer, new System.Collections.Generic.List<BotStruct> { new BotStruct { heroType = CharacterStore.HeroType.Rick, botPrefab = botPrefab.GetComponent<Bot>() } });
+        go.SetActive(true);
+        Engine.Step();
+        Bot bot = Assert.Single(Object.FindObjectsOfType<Bot>());
+        Assert.Equal(new Vector3(4, 1, 0), bot.transform.position);
+    }
+
+    [Fact]
+    public void OnlineBothLoadThenTheMasterStartsTheGameForBoth()
+    {
+        PhotonServer.OpenRemoteRoom();
+        PhotonNetwork.ConnectUsingSettings();
+        PhotonNetwork.JoinRandomRoom();
+        Arena("PvP1", showPing: true);
+        Assert.Equal(new Vector3(5, 0, 0), Local.transform.position);
+        Assert.True(manager.ping.gameObject.activeSelf);
+        Engine.Run(4f);
+        Assert.Equal("", said);
+        PhotonServer.Rpc(manager.photonView, "Loaded", 1);
+        Engine.Run(3.1f);
+        Assert.Equal("", said);
+        PhotonServer.Rpc(manager.photonView, "StartGame");
+        Engine.Step();
+        Assert.Equal("start", said);
+        Assert.True(RouletteModManager.instance.playingWithPeople);
+    }
+
+    [Fact]
+    public void TheOpponentLeavingWinsLeavingTheRoomLosesAndADisconnectGoesToMenu()
+    {
+        PhotonNetwork.ConnectUsingSettings();
+        PhotonNetwork.CreateRoom(null, new RoomOptions { MaxPlayers = 2 }, null);
+        Player other = PhotonServer.JoinRemote();
+        Arena("PvP1");
+        Assert.Equal(new Vector3(-5, 0, 0), Local.transform.position);
+        PhotonServer.LeaveRemote(other);
+        Engine.Step();
+        Assert.True(manager.results.winPanel.activeSelf && manager.results.gameOver);
+
+        manager.results.gameOver = false;
+        PhotonNetwork.LeaveRoom();
+        Engine.Step();
+        Assert.True(manager.results.losePanel.activeSelf);
+        Time.timeScale = 0.2f;
+        PhotonNetwork.Disconnect();
+        Engine.Step();
+        Assert.Equal(1, Time.timeScale);
+        Engine.Step();
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheCameraFramesThePlayersOnceAllTargetsAreThere()
+    {
+        Engine.SetScreen(1000, 500);
+        Core();
+        GameObject local = Object.Instantiate(Hero("Man", TargetType.Player));
+        Person.Player.LocalPlayerInstance = local;
+        GameObject other = Object.Instantiate(Hero("Bot", TargetType.Bot));
+        other.transform.position = new Vector3(6, 0, 0);
+        new GameObject("Damage").AddComponent<Managers.HealthDamageManager>();
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        GameObject group = Inactive("Group");
+        group.AddComponent<CinemachineTargetGroup>();
+        var setup = group.AddComponent<CameraGroupSetup>();
+        setup.localPlayerWeight = 2;
+        setup.addAllPlayers = false;
+        setup.checkDistance = true;
+        setup.distance = 10;
+        group.SetActive(true);
+        GameObject cam = Inactive("Virtual");
+        var vcam = cam.AddComponent<CinemachineVirtualCamera>();
+        vcam.m_Follow = group.transform;
+        CinemachineFramingTransposer framing = vcam.AddCinemachineComponent<CinemachineFramingTransposer>();
+        var size = cam.AddComponent<CameraSize>();
+        size.cam = vcam;
+        size.levelWidth = 40;
+        size.minMaxDelta = 1;
+        cam.AddComponent<CinemachineSmoothZoom>().lerpSpeed = 0.5f;
+        var look = cam.AddComponent<CinemachineLookDown>();
+        look.yToCheck = -3;
+        look.maxDownOffset = 4;
+        look.lerpSpeed = 1;
+        cam.SetActive(true);
+        Assert.Equal(20, framing.m_MaximumOrthoSize);
+        Assert.Equal(9, framing.m_MinimumOrthoSize);
+
+        Engine.Run(0.5f);
+        var targets = group.GetComponent<CinemachineTargetGroup>().m_Targets;
+        Assert.Equal(2, targets.Length);
+        Assert.Equal(2, targets.Single(t => t.target == local.transform).weight);
+        Assert.Equal(2, camera.transform.position.x, 3);
+        Assert.Equal(9, camera.orthographicSize, 2);
+        other.transform.position = new Vector3(20, 0, 0);
+        local.transform.position = new Vector3(0, -5, 0);
+        Engine.Run(0.5f);
+        Assert.Single(group.GetComponent<CinemachineTargetGroup>().m_Targets);
+        Assert.Equal(-9, camera.transform.position.y, 3);
+
+        cam.AddComponent<CinemachineImpulseSource>();
+        cam.AddComponent<EndGameCamShake>();
+        Engine.Step();
+        Assert.NotEqual(-9, camera.transform.position.y, 3);
+        Engine.Run(0.5f);
+        Assert.Equal(-9, camera.transform.position.y, 3);
+    }
+
+    [Fact]
+    public void LensSizeFollowsTheScreenAspect()
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        GameObject go = Inactive("Virtual");
+        var vcam = go.AddComponent<CinemachineVirtualCamera>();
+        var changer = go.AddComponent<CameraSizeChanger>();
+        changer.iPadRatio = 1.5f;
+        changer.iPadSize = 12;
+        changer.otherSize = 8;
+        go.SetActive(true);
+        Engine.SetScreen(1024, 768);
+        Engine.Step();
+        Assert.Equal(12, vcam.m_Lens.OrthographicSize);
+    }
+
+    [Fact]
+    public void MarkSitsAboveItsTargetAndContactsSetTheSideAndWalkableFlags()
+    {
+        var settings = ScriptableObject.CreateInstance<GameSettings>();
+        settings.layerMask.walkableLayer = 1 << 8;
+        Core(settings);
+        Transform target = new GameObject("Target").transform;
+        target.position = new Vector3(2, 3, 0);
+        GameObject go = Inactive("Mark");
+        go.AddComponent<SpriteRenderer>();
+        Mark mark = go.AddComponent<Mark>();
+        mark.target = target;
+        mark.yOffset = -2;
+        go.SetActive(true);
+        Engine.Step();
+        Assert.Equal(new Vector3(2, 1.7f, 0), go.transform.position);
+        Assert.Equal(-1, go.transform.up.y, 3);
+        var red = new Sprite();
+        mark.SetColor(red);
+        Assert.Same(red, go.GetComponent<SpriteRenderer>().sprite);
+
+        ChildCollision child = new GameObject("Foot").AddComponent<ChildCollision>();
+        var side = new GameObject("Side") { tag = "platSide" };
+        var ground = new GameObject("Ground") { layer = 8 };
+        child.SendMessage("OnCollisionEnter2D", new Collision2D(side, Vector2.zero));
+        child.SendMessage("OnCollisionEnter2D", new Collision2D(ground, Vector2.zero));
+        Assert.True(child.touchSide && child.touchWalkable);
+        child.SendMessage("OnCollisionExit2D", new Collision2D(ground, Vector2.zero));
+        Assert.True(child.touchSide && !child.touchWalkable && child.collision == null);
+    }
+}
