@@ -82,7 +82,7 @@ namespace UnityEngine
                     bool copy = t == typeof(Behaviour) || t == typeof(MonoBehaviour)
                         ? f.Name == "isEnabled"
                         : engine || f.IsPublic || f.IsDefined(typeof(SerializeField));
-                    if (copy && !f.IsNotSerialized)
+                    if (copy && !f.IsDefined(typeof(NonSerializedAttribute)))
                     {
                         f.SetValue(target, MapValue(f.GetValue(source), map));
                     }
