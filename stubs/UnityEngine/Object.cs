@@ -697,46 +697,30 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
+    public sealed class SerializeField : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
+    public sealed class HideInInspector : Attribute { }
 
     public sealed class RangeAttribute : Attribute
     {
-        public RangeAttribute(float min, float max)
-        {
-        }
+        public RangeAttribute(float min, float max) { }
     }
 
     public sealed class HeaderAttribute : Attribute
     {
-        public HeaderAttribute(string header)
-        {
-        }
+        public HeaderAttribute(string header) { }
     }
 
     public sealed class TooltipAttribute : Attribute
     {
-        public TooltipAttribute(string tooltip)
-        {
-        }
+        public TooltipAttribute(string tooltip) { }
     }
 
-    public sealed class ExecuteAlways : Attribute
-    {
-    }
+    public sealed class ExecuteAlways : Attribute { }
 
     public sealed class AddComponentMenu : Attribute
     {
-        public AddComponentMenu(string menuName)
-        {
-        }
+        public AddComponentMenu(string menuName) { }
     }
 
     public sealed class CreateAssetMenuAttribute : Attribute
@@ -748,11 +732,8 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class FormerlySerializedAsAttribute : System.Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-        }
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }
