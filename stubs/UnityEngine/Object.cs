@@ -33,6 +33,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
 
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, go => go.transform.SetParent(parent, false));
+
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
