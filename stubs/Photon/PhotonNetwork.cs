@@ -55,7 +55,7 @@ namespace Photon.Pun
 
         public static bool JoinRandomRoom()
         {
-            Room room = PhotonServer.Find(GameVersion);
+            Room room = PhotonServer.Find();
             if (IsConnected && !InRoom && room == null)
             {
                 Post(() => Call<IMatchmakingCallbacks>(t => t.OnJoinRandomFailed(32760, "No match found")));
@@ -66,7 +66,7 @@ namespace Photon.Pun
 
         public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
         {
-            return Enter(PhotonServer.Open(roomOptions == null ? (byte)0 : roomOptions.MaxPlayers, GameVersion));
+            return Enter(PhotonServer.Open(roomOptions.MaxPlayers));
         }
 
         static bool Enter(Room room)
@@ -122,24 +122,8 @@ namespace Photon.Pun
 
         public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0)
         {
-            return Spawn(prefabName, position, rotation, LocalPlayer);
-        }
-
-        // The copy wakes up already owned, as a network instantiation arrives whole.
-        internal static GameObject Spawn(string prefabName, Vector3 position, Quaternion rotation, Player owner)
-        {
-            GameObject prefab = (GameObject)Resources.Load(prefabName);
-            bool active = prefab.activeSelf;
-            prefab.SetActive(false);
-            GameObject copy = UnityEngine.Object.Instantiate(prefab, position, rotation);
-            prefab.SetActive(active);
-            PhotonView view = copy.GetComponent<PhotonView>();
-            if (view == null)
-            {
-                view = copy.AddComponent<PhotonView>();
-            }
-            view.Owner = owner;
-            copy.SetActive(active);
+            GameObject copy = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(prefabName), position, rotation);
+            copy.GetComponent<PhotonView>().Owner = LocalPlayer;
             return copy;
         }
 
@@ -156,7 +140,7 @@ namespace Photon.Pun
 
         internal static void Flush()
         {
-            while (IsMessageQueueRunning && queue.Count > 0 && queue[0].Key < Time.frameCount)
+            while (queue.Count > 0 && queue[0].Key < Time.frameCount)
             {
                 Action action = queue[0].Value;
                 queue.RemoveAt(0);

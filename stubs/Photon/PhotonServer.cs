@@ -27,7 +27,7 @@ namespace Photon.Pun
         }
 
         // A remote player opens a room of two and waits in it as its master (actor 1).
-        public static Player OpenRemoteRoom() => Join(Open(2, null), new Player());
+        public static Player OpenRemoteRoom() => Join(Open(2), new Player());
 
         // A remote player joins the local player's room and receives what was buffered there.
         public static Player JoinRemote()
@@ -54,27 +54,17 @@ namespace Photon.Pun
             PhotonNetwork.Post(() => view.Execute(methodName, args ?? new object[0]));
         }
 
-        // A remote player's networked object appears here.
-        public static GameObject Instantiate(Player owner, string prefabName, Vector3 position, Quaternion rotation)
-        {
-            return PhotonNetwork.Spawn(prefabName, position, rotation, owner);
-        }
-
         public static void TimeOut() => PhotonNetwork.Drop(DisconnectCause.ClientTimeout);
 
         static Room LocalRoom() => PhotonNetwork.CurrentRoom ?? throw new InvalidOperationException("The local player is in no room");
 
         internal static int CountPlayers() => rooms.Sum(r => r.players.Count);
 
-        internal static Room Find(string version)
-        {
-            return rooms.Find(r => r.IsOpen && r.IsVisible && (r.maxPlayers == 0 || r.players.Count < r.maxPlayers)
-                && (r.version == null || r.version == version));
-        }
+        internal static Room Find() => rooms.Find(r => r.IsOpen && r.IsVisible && r.players.Count < r.maxPlayers);
 
-        internal static Room Open(byte maxPlayers, string version)
+        internal static Room Open(byte maxPlayers)
         {
-            Room room = new Room { maxPlayers = maxPlayers, version = version };
+            Room room = new Room { maxPlayers = maxPlayers };
             rooms.Add(room);
             return room;
         }

@@ -11,11 +11,9 @@ namespace Photon.Pun
     {
         All,
         Others,
-        MasterClient,
         AllBuffered,
         OthersBuffered,
-        AllViaServer,
-        AllBufferedViaServer
+        AllViaServer
     }
 
     [AttributeUsage(AttributeTargets.Method)]
@@ -39,21 +37,15 @@ namespace Photon.Pun
 
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
-            object[] args = parameters ?? new object[0];
-            bool master = PhotonNetwork.IsMasterClient || !PhotonNetwork.InRoom;
-            if (target == RpcTarget.All || target == RpcTarget.AllBuffered || (target == RpcTarget.MasterClient && master))
+            if (target == RpcTarget.All || target == RpcTarget.AllBuffered)
             {
-                Execute(methodName, args);
+                Execute(methodName, parameters);
             }
-            else if (target == RpcTarget.AllViaServer || target == RpcTarget.AllBufferedViaServer)
+            else if (target == RpcTarget.AllViaServer)
             {
-                PhotonNetwork.Post(() => Execute(methodName, args));
+                PhotonNetwork.Post(() => Execute(methodName, parameters));
             }
-            if (target != RpcTarget.MasterClient || !master)
-            {
-                bool buffered = target == RpcTarget.AllBuffered || target == RpcTarget.OthersBuffered || target == RpcTarget.AllBufferedViaServer;
-                PhotonServer.Send(new SentRpc(this, methodName, args), buffered);
-            }
+            PhotonServer.Send(new SentRpc(this, methodName, parameters), target == RpcTarget.AllBuffered || target == RpcTarget.OthersBuffered);
         }
 
         // Calls the [PunRPC] method of that name and argument count on each script of this object.

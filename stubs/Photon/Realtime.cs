@@ -17,7 +17,6 @@ namespace Photon.Realtime
         internal readonly List<Player> players = new List<Player>();
         internal readonly List<Photon.Pun.SentRpc> buffer = new List<Photon.Pun.SentRpc>();
         internal byte maxPlayers;
-        internal string version;
         internal int nextActor = 1;
 
         public bool IsOpen { get; set; } = true;

@@ -39,32 +39,30 @@ public class ArenaTests : EngineTest
     /// <summary>The arena scene as it holds the multiplayer manager, loaded by name.</summary>
     void Arena(string scene, bool showPing = false)
     {
-        var settings = ScriptableObject.CreateInstance<GameSettings>();
+        var settings = Asset<GameSettings>();
         settings.showPing = showPing;
-        AudioManager audio = Core(settings);
+        Core(settings);
         Hero("Man", TargetType.Player);
         Messenger.AddListener("startSpawn", () => said += "start");
         Engine.AddScene(scene, () =>
         {
-            new GameObject("Input").AddComponent<InputSelector>();
-            new GameObject("Roulette").AddComponent<RouletteModManager>();
+            Add<InputSelector>("Input");
+            Add<RouletteModManager>("Roulette");
             GameObject go = Inactive("Multiplayer");
             go.AddComponent<PhotonView>();
             manager = go.AddComponent<MultiplayerManager>();
-            manager.left = new GameObject("Left").transform;
+            manager.left = Add<Transform>("Left");
             manager.left.position = new Vector3(-5, 0, 0);
-            manager.right = new GameObject("Right").transform;
+            manager.right = Add<Transform>("Right");
             manager.right.position = new Vector3(5, 0, 0);
-            manager.ping = new GameObject("Ping").AddComponent<Text>();
+            manager.ping = Add<Text>("Ping");
             manager.inputBlocker = new GameObject("Blocker");
             manager.raycaster = go.AddComponent<GraphicRaycaster>();
-            manager.counter = new GameObject("Counter").AddComponent<Text>();
+            manager.counter = Add<Text>("Counter");
             manager.clock = new GameObject("Clock");
             manager.results = go.AddComponent<ResultsHandler>();
-            manager.results.winPanel = new GameObject("Win");
-            manager.results.losePanel = new GameObject("Lose");
-            manager.results.winPanel.SetActive(false);
-            manager.results.losePanel.SetActive(false);
+            manager.results.winPanel = Inactive("Win");
+            manager.results.losePanel = Inactive("Lose");
             go.SetActive(true);
         });
         AddScenes("Menu");
@@ -105,18 +103,17 @@ public class ArenaTests : EngineTest
     public void ABotGamePutsTheStoredBotsPrefabAtItsPoint()
     {
         GameObject botPrefab = Hero("RickBot", TargetType.Bot);
-        var stored = ScriptableObject.CreateInstance<BotSkinManager>();
-        stored.bots = new[] { ScriptableObject.CreateInstance<UnityEngine.UI.Extensions.CharacterStore.CharacterObject>() };
+        var stored = Asset<BotSkinManager>();
+        stored.bots = new[] { Asset<UnityEngine.UI.Extensions.CharacterStore.CharacterObject>() };
         stored.bots[0].characterType = CharacterStore.HeroType.Rick;
         Engine.AddResource("BotSkinManager", stored);
         StaticSettings.IsThisGameThisBot = true;
         GameObject go = Inactive("BotCustomizer");
         var customizer = go.AddComponent<BotCustomizer>();
-        Transform point = new GameObject("Point").transform;
+        Transform point = Add<Transform>("Point");
         point.position = new Vector3(4, 1, 0);
-        typeof(BotCustomizer).GetField("point", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(customizer, point);
-        typeof(BotCustomizer).GetField("allBots", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .SetValue(customizer, new System.Collections.Generic.List<BotStruct> { new BotStruct { heroType = CharacterStore.HeroType.Rick, botPrefab = botPrefab.GetComponent<Bot>() } });
+        Serialize(customizer, "point", point);
+        Serialize(customizer, "allBots", new System.Collections.Generic.List<BotStruct> { new BotStruct { heroType = CharacterStore.HeroType.Rick, botPrefab = botPrefab.GetComponent<Bot>() } });
         go.SetActive(true);
         Engine.Step();
         Bot bot = Assert.Single(Object.FindObjectsOfType<Bot>());
@@ -176,7 +173,7 @@ public class ArenaTests : EngineTest
         Person.Player.LocalPlayerInstance = local;
         GameObject other = Object.Instantiate(Hero("Bot", TargetType.Bot));
         other.transform.position = new Vector3(6, 0, 0);
-        new GameObject("Damage").AddComponent<Managers.HealthDamageManager>();
+        Add<Managers.HealthDamageManager>("Damage");
         var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         GameObject group = Inactive("Group");
         group.AddComponent<CinemachineTargetGroup>();
@@ -242,10 +239,10 @@ public class ArenaTests : EngineTest
     [Fact]
     public void MarkSitsAboveItsTargetAndContactsSetTheSideAndWalkableFlags()
     {
-        var settings = ScriptableObject.CreateInstance<GameSettings>();
+        var settings = Asset<GameSettings>();
         settings.layerMask.walkableLayer = 1 << 8;
         Core(settings);
-        Transform target = new GameObject("Target").transform;
+        Transform target = Add<Transform>("Target");
         target.position = new Vector3(2, 3, 0);
         GameObject go = Inactive("Mark");
         go.AddComponent<SpriteRenderer>();
@@ -260,7 +257,7 @@ public class ArenaTests : EngineTest
         mark.SetColor(red);
         Assert.Same(red, go.GetComponent<SpriteRenderer>().sprite);
 
-        ChildCollision child = new GameObject("Foot").AddComponent<ChildCollision>();
+        ChildCollision child = Add<ChildCollision>("Foot");
         var side = new GameObject("Side") { tag = "platSide" };
         var ground = new GameObject("Ground") { layer = 8 };
         child.SendMessage("OnCollisionEnter2D", new Collision2D(side, Vector2.zero));

@@ -9,7 +9,7 @@ public class CoreTests : EngineTest
     public void ASecondAudioManagerDestroysItself()
     {
         AudioManager first = Core();
-        var second = new GameObject("Audio 2").AddComponent<AudioManager>();
+        var second = Add<AudioManager>("Audio 2");
         Engine.Step();
         Assert.Same(first, AudioManager.instance);
         Assert.True(second == null);
@@ -140,7 +140,7 @@ public class CoreTests : EngineTest
         Messenger.AddListener("slideMiddle", () => heard += "middle ");
         Messenger.AddListener("slideStart", () => heard += "start ");
         Messenger.AddListener("gameOverSW", () => heard += "over");
-        SlidePanelMiddle panel = new GameObject("Panel").AddComponent<SlidePanelMiddle>();
+        SlidePanelMiddle panel = Add<SlidePanelMiddle>("Panel");
         GameObject particles = new GameObject("GameOver");
         particles.AddComponent<GameOverSWCallBack>();
 
@@ -156,7 +156,7 @@ public class CoreTests : EngineTest
     public void AchievementSoundPlays()
     {
         AudioManager audio = Core();
-        new GameObject("Badge").AddComponent<PlayAchievementSound>().PlaySound();
+        Add<PlayAchievementSound>("Badge").PlaySound();
         Assert.Equal("achievementAudio", audio.oneShotSource.oneShots.Single().clip.name);
     }
 
@@ -182,7 +182,7 @@ public class CoreTests : EngineTest
     [Fact]
     public void GlobalControllerIsKeptAcrossSceneLoads()
     {
-        var settings = ScriptableObject.CreateInstance<GameSettings>();
+        var settings = Asset<GameSettings>();
         Core(settings);
         AddScenes("Menu", "Arena");
         SceneManager.LoadScene("Menu");

@@ -138,7 +138,7 @@ public class EngineScriptsTests : EngineTest
     [Fact]
     public void CharacterTakesTheLogosXAtStart()
     {
-        var logo = new GameObject("Logo").AddComponent<RectTransform>();
+        var logo = Add<RectTransform>("Logo");
         logo.position = new Vector3(3, 7, 0);
         GameObject go = Inactive("Character");
         go.transform.position = new Vector3(-1, 2, 5);
@@ -152,9 +152,9 @@ public class EngineScriptsTests : EngineTest
     [Fact]
     public void AchievementIconPutsTheSpriteOnEveryImageAndTheName()
     {
-        var icon = new GameObject("Icon").AddComponent<AchievementIcon>();
-        icon.images = new[] { new GameObject("A").AddComponent<Image>(), new GameObject("B").AddComponent<Image>() };
-        icon.text = new GameObject("Name").AddComponent<Text>();
+        var icon = Add<AchievementIcon>("Icon");
+        icon.images = new[] { Add<Image>("A"), Add<Image>("B") };
+        icon.text = Add<Text>("Name");
         var sprite = new Sprite { name = "gold" };
 
         icon.SetImage(sprite, "Sharpshooter");

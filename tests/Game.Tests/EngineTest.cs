@@ -29,16 +29,24 @@ public abstract class EngineTest : IDisposable
     }
 
     protected static AudioClip Clip(string name) => new AudioClip { name = name };
+    protected static T Add<T>(string name) where T : Component, new() => new GameObject(name).AddComponent<T>();
+    protected static T Asset<T>() where T : ScriptableObject, new() => ScriptableObject.CreateInstance<T>();
+
+    /// <summary>Fills a private [SerializeField] field, as the inspector does.</summary>
+    protected static void Serialize(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+    }
 
     /// <summary>The kept boot object: GlobalController with its settings, and the AudioManager under it.</summary>
     protected static AudioManager Core(GameSettings settings = null)
     {
         GameObject boot = Inactive("GlobalController");
-        boot.AddComponent<GlobalController>().gameSettings = settings ?? ScriptableObject.CreateInstance<GameSettings>();
+        boot.AddComponent<GlobalController>().gameSettings = settings ?? Asset<GameSettings>();
         var audio = new GameObject("Audio");
         audio.transform.SetParent(boot.transform);
         AudioManager manager = audio.AddComponent<AudioManager>();
-        AudioFiles files = ScriptableObject.CreateInstance<AudioFiles>();
+        AudioFiles files = Asset<AudioFiles>();
         foreach (var field in typeof(AudioFiles).GetFields())
         {
             if (field.FieldType == typeof(AudioClip))

@@ -21,15 +21,15 @@ public class MatchmakingTests : EngineTest
     /// <summary>The menu as the scene holds it, loaded through the boot object.</summary>
     void Menu()
     {
-        var settings = ScriptableObject.CreateInstance<GameSettings>();
+        var settings = Asset<GameSettings>();
         settings.OverallMultiVersion = "7";
         settings.timeToLoadSingle = 5;
         settings.delayBeforeSceneLoad = 0.5f;
         settings.botLevels = new[] { "Level1" };
         settings.pvpLevels.sceneNames = new[] { "PvP1", "PvP2" };
         Core(settings);
-        var bots = ScriptableObject.CreateInstance<BotSkinManager>();
-        bots.bots = new[] { ScriptableObject.CreateInstance<CharacterObject>() };
+        var bots = Asset<BotSkinManager>();
+        bots.bots = new[] { Asset<CharacterObject>() };
         bots.bots[0].characterType = CharacterStore.HeroType.Rick;
         Engine.AddResource("BotSkinManager", bots);
         AddScenes("Level1", "PvP1", "PvP2");
@@ -39,11 +39,11 @@ public class MatchmakingTests : EngineTest
             GameObject go = Inactive("Launcher");
             go.AddComponent<PhotonView>();
             launcher = go.AddComponent<Launcher>();
-            launcher.settings = ScriptableObject.CreateInstance<ServerSettings>();
+            launcher.settings = Asset<ServerSettings>();
             levels = go.AddComponent<LevelManager>();
             levels.searchPanel = new GameObject("Searching");
             avatars = go.AddComponent<AvatarManager>();
-            avatars.avatars = new[] { new GameObject("Me").AddComponent<Text>(), new GameObject("Them").AddComponent<Text>() };
+            avatars.avatars = new[] { Add<Text>("Me"), Add<Text>("Them") };
             go.SetActive(true);
         });
         SceneManager.LoadScene("Menu");
