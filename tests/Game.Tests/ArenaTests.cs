@@ -37,7 +37,7 @@ public class ArenaTests : EngineTest
     }
 
     /// <summary>The arena scene as it holds the multiplayer manager, loaded by name.</summary>
-    void Arena(string scene, bool showPing = false)
+    void Arena(string scene, bool showPing = false, bool skip = false)
     {
         var settings = Asset<GameSettings>();
         settings.showPing = showPing;
@@ -60,6 +60,7 @@ public class ArenaTests : EngineTest
             manager.raycaster = go.AddComponent<GraphicRaycaster>();
             manager.counter = Add<Text>("Counter");
             manager.clock = new GameObject("Clock");
+            manager.skipCounter = skip;
             manager.results = go.AddComponent<ResultsHandler>();
             manager.results.winPanel = Inactive("Win");
             manager.results.losePanel = Inactive("Lose");
@@ -93,10 +94,11 @@ public class ArenaTests : EngineTest
     }
 
     [Fact]
-    public void TheTutorialStartsWithTenHealth()
+    public void TheTutorialStartsWithTenHealthAndSkipCounterStartsAtOnce()
     {
-        Arena("Tutorial_3.2");
+        Arena("Tutorial_3.2", skip: true);
         Assert.Equal(10, Local.GetComponent<Health>().health);
+        Assert.Equal("start", said);
     }
 
     [Fact]
