@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI.Extensions.CharacterStore;
 
 /// <summary>
 /// The character store of the menu.
@@ -17,5 +18,17 @@ public class CharacterStore : MonoBehaviour
         Aquaman,
         Rick,
         Harley
+    }
+
+    public CharacterObject[] heroes;
+    public GameObject[] locks;
+
+    /// <summary>Each locked hero shows its lock.</summary>
+    public void StoreInitialization()
+    {
+        for (int i = 0; i < heroes.Length; i++)
+        {
+            locks[i].SetActive(!heroes[i].isUnlocked);
+        }
     }
 }

@@ -88,6 +88,7 @@ public class StarterPack : Pack
 
         PlayerGlobalSettings.Instance.IsStarterPurchased = true;
         PlayerGlobalSettings.Instance.Premium = true;
+        PlayerGlobalSettings.Instance.PremiumTime = TimeManager.NtpTime().AddDays(reward.PremiumDays());
         PlayerGlobalSettings.Instance.SaveToDefaultPath();
 
         reward.Hero().isUnlocked = true;
