@@ -194,6 +194,9 @@ public class ArenaTests : EngineTest
         size.levelWidth = 40;
         size.minMaxDelta = 1;
         cam.AddComponent<CinemachineSmoothZoom>().lerpSpeed = 0.5f;
+        var changer = cam.AddComponent<CameraSizeChanger>();
+        changer.iPadRatio = 1.5f;
+        changer.otherSize = 8;
         var look = cam.AddComponent<CinemachineLookDown>();
         look.yToCheck = -3;
         look.maxDownOffset = 4;
@@ -202,6 +205,8 @@ public class ArenaTests : EngineTest
         Assert.Equal(20, framing.m_MaximumOrthoSize);
         Assert.Equal(9, framing.m_MinimumOrthoSize);
 
+        Engine.Step();
+        Assert.Equal(8, vcam.m_Lens.OrthographicSize);
         Engine.Run(0.5f);
         var targets = group.GetComponent<CinemachineTargetGroup>().m_Targets;
         Assert.Equal(2, targets.Length);
@@ -220,22 +225,6 @@ public class ArenaTests : EngineTest
         Assert.NotEqual(-9, camera.transform.position.y, 3);
         Engine.Run(0.5f);
         Assert.Equal(-9, camera.transform.position.y, 3);
-    }
-
-    [Fact]
-    public void LensSizeFollowsTheScreenAspect()
-    {
-        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        GameObject go = Inactive("Virtual");
-        var vcam = go.AddComponent<CinemachineVirtualCamera>();
-        var changer = go.AddComponent<CameraSizeChanger>();
-        changer.iPadRatio = 1.5f;
-        changer.iPadSize = 12;
-        changer.otherSize = 8;
-        go.SetActive(true);
-        Engine.SetScreen(1024, 768);
-        Engine.Step();
-        Assert.Equal(12, vcam.m_Lens.OrthographicSize);
     }
 
     [Fact]

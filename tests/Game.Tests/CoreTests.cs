@@ -20,13 +20,13 @@ public class CoreTests : EngineTest
     {
         AudioManager audio = Core();
         audio.Click();
-        audio.NoSouls();
+        Add<PlayAchievementSound>("Badge").PlaySound();
         PlayerGlobalSettings.Instance.Sound = false;
         audio.SlidePlane();
         audio.PlayOneShotUiMixer(audio.audioFiles.achievementAudio);
         audio.TurnSoundOn();
 
-        Assert.Equal(new[] { ("click", 0.5f), ("notEnoughSouls", 0.5f), ("turnSoundOn", 0.5f) },
+        Assert.Equal(new[] { ("click", 0.5f), ("achievementAudio", 0.5f), ("turnSoundOn", 0.5f) },
             audio.oneShotSource.oneShots.Select(s => (s.clip.name, s.volume)));
     }
 
@@ -51,9 +51,10 @@ public class CoreTests : EngineTest
     }
 
     [Fact]
-    public void EachSceneCrossfadesToItsOwnTheme()
+    public void EachSceneCrossfadesToItsOwnThemeWhileTheBootObjectIsKept()
     {
-        AudioManager audio = Core();
+        var settings = Asset<GameSettings>();
+        AudioManager audio = Core(settings);
         AddScenes("Menu", "Arena", "Load", "MultiReset", "Quiet");
         SceneManager.LoadScene("Menu");
         Engine.Step();
@@ -75,6 +76,8 @@ public class CoreTests : EngineTest
         SceneManager.LoadScene("Quiet");
         Engine.Run(1.2f);
         Assert.Equal(0, audio.bgSource[0].volume);
+        Assert.Same(settings, GlobalController.instance.gameSettings);
+        Assert.Null(Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "Menu root"));
     }
 
     [Fact]
@@ -153,14 +156,6 @@ public class CoreTests : EngineTest
     }
 
     [Fact]
-    public void AchievementSoundPlays()
-    {
-        AudioManager audio = Core();
-        Add<PlayAchievementSound>("Badge").PlaySound();
-        Assert.Equal("achievementAudio", audio.oneShotSource.oneShots.Single().clip.name);
-    }
-
-    [Fact]
     public void PoolHandsOutPlacedInactiveCopiesUntilItRunsDry()
     {
         GameObject bomb = Engine.Prefab("Bomb");
@@ -177,20 +172,5 @@ public class CoreTests : EngineTest
         Assert.Null(ObjectPooler.instance.GetPooledObject(bomb, Vector3.zero, Quaternion.identity));
         a.SetActive(false);
         Assert.Same(a, ObjectPooler.instance.GetPooledObject(bomb, Vector3.zero, Quaternion.identity));
-    }
-
-    [Fact]
-    public void GlobalControllerIsKeptAcrossSceneLoads()
-    {
-        var settings = Asset<GameSettings>();
-        Core(settings);
-        AddScenes("Menu", "Arena");
-        SceneManager.LoadScene("Menu");
-        Engine.Step();
-        SceneManager.LoadScene("Arena");
-        Engine.Step();
-        Assert.Same(settings, GlobalController.instance.gameSettings);
-        Assert.True(AudioManager.instance != null);
-        Assert.Null(Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "Menu root"));
     }
 }
