@@ -54,7 +54,7 @@ static class Program
         return hero;
     }
 
-    static void Boot()
+    internal static void Boot()
     {
         var settings = ScriptableObject.CreateInstance<GameSettings>();
         settings.OverallMultiVersion = "1";
@@ -81,58 +81,64 @@ static class Program
         boot.SetActive(true);
 
         Hero("Man", TargetType.Player);
-        GameObject bot = Hero("Bot", TargetType.Bot);
+        Hero("Bot", TargetType.Bot);
         var skins = ScriptableObject.CreateInstance<BotSkinManager>();
         skins.bots = new[] { ScriptableObject.CreateInstance<CharacterObject>() };
         Engine.AddResource("BotSkinManager", skins);
 
-        Engine.AddScene("Menu", () =>
-        {
-            var go = new GameObject("Launcher");
-            go.SetActive(false);
-            go.AddComponent<PhotonView>();
-            Launcher launcher = go.AddComponent<Launcher>();
-            launcher.settings = ScriptableObject.CreateInstance<ServerSettings>();
-            LevelManager levels = go.AddComponent<LevelManager>();
-            levels.searchPanel = Label("Searching", "Searching for an opponent...").gameObject;
-            levels.searchPanel.SetActive(false);
-            go.AddComponent<AvatarManager>().avatars = new[] { Label("You", ""), Label("Opponent", "") };
-            go.SetActive(true);
-            Label("Title", "Ragdoll duel");
-            Button("PlayBot", () => levels.PlayGame(1));
-            Button("PlayOnline", () => levels.PlayGame(2));
-            Button("Back", launcher.BackButton);
-        });
-        Engine.AddScene("Level1", () =>
-        {
-            Add<InputSelector>("Input");
-            Add<Managers.HealthDamageManager>("Damage");
-            var go = new GameObject("Multiplayer");
-            go.SetActive(false);
-            go.AddComponent<PhotonView>();
-            MultiplayerManager manager = go.AddComponent<MultiplayerManager>();
-            manager.left = Add<Transform>("Left");
-            manager.right = Add<Transform>("Right");
-            manager.ping = Label("Ping", "");
-            manager.inputBlocker = new GameObject("InputBlocker");
-            manager.raycaster = go.AddComponent<GraphicRaycaster>();
-            manager.counter = Label("Counter", "");
-            manager.clock = new GameObject("Clock");
-            manager.results = go.AddComponent<ResultsHandler>();
-            manager.results.winPanel = Label("Win", "You win!").gameObject;
-            manager.results.losePanel = Label("Lose", "You lose").gameObject;
-            manager.results.winPanel.SetActive(false);
-            manager.results.losePanel.SetActive(false);
-            go.SetActive(true);
-            var customizer = new GameObject("BotCustomizer");
-            customizer.SetActive(false);
-            BotCustomizer botCustomizer = customizer.AddComponent<BotCustomizer>();
-            typeof(BotCustomizer).GetField("point", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(botCustomizer, manager.right);
-            typeof(BotCustomizer).GetField("allBots", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(botCustomizer, new System.Collections.Generic.List<BotStruct> { new BotStruct { botPrefab = bot.GetComponent<Bot>() } });
-            customizer.SetActive(true);
-        });
+        Engine.AddScene("Menu", Menu);
+        Engine.AddScene("Level1", Level);
+    }
+
+    internal static void Menu()
+    {
+        var go = new GameObject("Launcher");
+        go.SetActive(false);
+        go.AddComponent<PhotonView>();
+        Launcher launcher = go.AddComponent<Launcher>();
+        launcher.settings = ScriptableObject.CreateInstance<ServerSettings>();
+        LevelManager levels = go.AddComponent<LevelManager>();
+        levels.searchPanel = Label("Searching", "Searching for an opponent...").gameObject;
+        levels.searchPanel.SetActive(false);
+        go.AddComponent<AvatarManager>().avatars = new[] { Label("You", ""), Label("Opponent", "") };
+        go.SetActive(true);
+        Label("Title", "Ragdoll duel");
+        Button("PlayBot", () => levels.PlayGame(1));
+        Button("PlayOnline", () => levels.PlayGame(2));
+        Button("Back", launcher.BackButton);
+    }
+
+    internal static void Level()
+    {
+        Add<InputSelector>("Input");
+        Add<Managers.HealthDamageManager>("Damage");
+        var go = new GameObject("Multiplayer");
+        go.SetActive(false);
+        go.AddComponent<PhotonView>();
+        MultiplayerManager manager = go.AddComponent<MultiplayerManager>();
+        manager.left = Add<Transform>("Left");
+        manager.left.position = new Vector3(-5, 0, 0);
+        manager.right = Add<Transform>("Right");
+        manager.right.position = new Vector3(5, 0, 0);
+        manager.ping = Label("Ping", "");
+        manager.inputBlocker = new GameObject("InputBlocker");
+        manager.raycaster = go.AddComponent<GraphicRaycaster>();
+        manager.counter = Label("Counter", "");
+        manager.clock = new GameObject("Clock");
+        manager.results = go.AddComponent<ResultsHandler>();
+        manager.results.winPanel = Label("Win", "You win!").gameObject;
+        manager.results.losePanel = Label("Lose", "You lose").gameObject;
+        manager.results.winPanel.SetActive(false);
+        manager.results.losePanel.SetActive(false);
+        go.SetActive(true);
+        var customizer = new GameObject("BotCustomizer");
+        customizer.SetActive(false);
+        BotCustomizer botCustomizer = customizer.AddComponent<BotCustomizer>();
+        typeof(BotCustomizer).GetField("point", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(botCustomizer, manager.right);
+        typeof(BotCustomizer).GetField("allBots", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(botCustomizer, new System.Collections.Generic.List<BotStruct> { new BotStruct { botPrefab = Resources.Load<GameObject>("Bot").GetComponent<Bot>() } });
+        customizer.SetActive(true);
     }
 
     static int logShown;

@@ -17,56 +17,19 @@ public class ArenaTests : EngineTest
     MultiplayerManager manager;
     string said = "";
 
-    static GameObject Hero(string name, TargetType type)
-    {
-        GameObject hero = Engine.Prefab(name);
-        hero.AddComponent<Target>().type = type;
-        hero.AddComponent<Health>().health = 100;
-        hero.AddComponent<PhotonView>();
-        hero.AddComponent<Rigidbody2D>();
-        if (type == TargetType.Player)
-        {
-            hero.AddComponent<Person.Player>();
-        }
-        else
-        {
-            hero.AddComponent<Bot>();
-        }
-        Engine.AddResource(name, hero);
-        return hero;
-    }
-
-    /// <summary>The arena scene as it holds the multiplayer manager, loaded by name.</summary>
+    /// <summary>The start's boot objects, and its arena built as the scene of that name.</summary>
     void Arena(string scene, bool showPing = false, bool skip = false)
     {
-        var settings = Asset<GameSettings>();
-        settings.showPing = showPing;
-        Core(settings);
-        Hero("Man", TargetType.Player);
+        Program.Boot();
+        GlobalController.instance.gameSettings.showPing = showPing;
         Messenger.AddListener("startSpawn", () => said += "start");
         Engine.AddScene(scene, () =>
         {
-            Add<InputSelector>("Input");
+            Program.Level();
             Add<RouletteModManager>("Roulette");
-            GameObject go = Inactive("Multiplayer");
-            go.AddComponent<PhotonView>();
-            manager = go.AddComponent<MultiplayerManager>();
-            manager.left = Add<Transform>("Left");
-            manager.left.position = new Vector3(-5, 0, 0);
-            manager.right = Add<Transform>("Right");
-            manager.right.position = new Vector3(5, 0, 0);
-            manager.ping = Add<Text>("Ping");
-            manager.inputBlocker = new GameObject("Blocker");
-            manager.raycaster = go.AddComponent<GraphicRaycaster>();
-            manager.counter = Add<Text>("Counter");
-            manager.clock = new GameObject("Clock");
+            manager = Object.FindObjectOfType<MultiplayerManager>();
             manager.skipCounter = skip;
-            manager.results = go.AddComponent<ResultsHandler>();
-            manager.results.winPanel = Inactive("Win");
-            manager.results.losePanel = Inactive("Lose");
-            go.SetActive(true);
         });
-        AddScenes("Menu");
         SceneManager.LoadScene(scene);
         Engine.Step();
     }
@@ -74,9 +37,11 @@ public class ArenaTests : EngineTest
     static GameObject Local => Person.Player.LocalPlayerInstance;
 
     [Fact]
-    public void OfflineTheHeroComesAtLeftAndTheCountStartsTheGame()
+    public void OfflineTheHeroComesAtLeftTheBotAtItsPointAndTheCountStartsTheGame()
     {
+        StaticSettings.IsThisGameThisBot = true;
         Arena("Level1");
+        Assert.Equal(new Vector3(5, 0, 0), Object.FindObjectOfType<Bot>().transform.position);
         Assert.Equal(new Vector3(-5, 0, 0), Local.transform.position);
         Assert.Same(Local.GetComponent<Person.Player>(), Object.FindObjectOfType<InputSelector>().pl);
         Assert.Equal(1, DailyQuestData.Instance.statistics["charPlayed:Man"]);
@@ -99,27 +64,6 @@ public class ArenaTests : EngineTest
         Arena("Tutorial_3.2", skip: true);
         Assert.Equal(10, Local.GetComponent<Health>().health);
         Assert.Equal("start", said);
-    }
-
-    [Fact]
-    public void ABotGamePutsTheStoredBotsPrefabAtItsPoint()
-    {
-        GameObject botPrefab = Hero("RickBot", TargetType.Bot);
-        var stored = Asset<BotSkinManager>();
-        stored.bots = new[] { Asset<UnityEngine.UI.Extensions.CharacterStore.CharacterObject>() };
-        stored.bots[0].characterType = CharacterStore.HeroType.Rick;
-        Engine.AddResource("BotSkinManager", stored);
-        StaticSettings.IsThisGameThisBot = true;
-        GameObject go = Inactive("BotCustomizer");
-        var customizer = go.AddComponent<BotCustomizer>();
-        Transform point = Add<Transform>("Point");
-        point.position = new Vector3(4, 1, 0);
-        Serialize(customizer, "point", point);
-        Serialize(customizer, "allBots", new System.Collections.Generic.List<BotStruct> { new BotStruct { heroType = CharacterStore.HeroType.Rick, botPrefab = botPrefab.GetComponent<Bot>() } });
-        go.SetActive(true);
-        Engine.Step();
-        Bot bot = Assert.Single(Object.FindObjectsOfType<Bot>());
-        Assert.Equal(new Vector3(4, 1, 0), bot.transform.position);
     }
 
     [Fact]
@@ -170,10 +114,10 @@ public class ArenaTests : EngineTest
     public void TheCameraFramesThePlayersOnceAllTargetsAreThere()
     {
         Engine.SetScreen(1000, 500);
-        Core();
-        GameObject local = Object.Instantiate(Hero("Man", TargetType.Player));
+        Program.Boot();
+        var local = (GameObject)Object.Instantiate(Resources.Load("Man"));
         Person.Player.LocalPlayerInstance = local;
-        GameObject other = Object.Instantiate(Hero("Bot", TargetType.Bot));
+        var other = (GameObject)Object.Instantiate(Resources.Load("Bot"));
         other.transform.position = new Vector3(6, 0, 0);
         Add<Managers.HealthDamageManager>("Damage");
         var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();

@@ -4,15 +4,20 @@ using Xunit;
 
 public class EngineScriptsTests : EngineTest
 {
+    static GameObject Mover(Mover.MoveAxis axis, float speed, float delay = 0, bool stopAtPos = false)
+    {
+        GameObject go = Inactive("Mover");
+        Mover mover = go.AddComponent<Mover>();
+        (mover.axis, mover.Speed, mover.delay, mover.stopAtPos) = (axis, speed, delay, stopAtPos);
+        (mover.backSpeed, mover.stopPoint) = (-2, 2.1f);
+        return go;
+    }
+
     [Fact]
     public void MoverWaitsForDelayThenMovesAlongItsOwnAxis()
     {
-        GameObject go = Inactive("Mover");
+        GameObject go = Mover(global::Mover.MoveAxis.vert, 2, delay: 1);
         go.transform.rotation = Quaternion.Euler(0, 0, 90);
-        Mover mover = go.AddComponent<Mover>();
-        mover.delay = 1;
-        mover.axis = Mover.MoveAxis.vert;
-        mover.Speed = 2;
         go.SetActive(true);
 
         Engine.Run(0.9f, 0.1f);
@@ -25,13 +30,7 @@ public class EngineScriptsTests : EngineTest
     [Fact]
     public void MoverGoesToStopPointAndBackAgain()
     {
-        GameObject go = Inactive("Mover");
-        Mover mover = go.AddComponent<Mover>();
-        mover.axis = Mover.MoveAxis.hor;
-        mover.Speed = 4;
-        mover.backSpeed = -2;
-        mover.stopAtPos = true;
-        mover.stopPoint = 2.1f;
+        GameObject go = Mover(global::Mover.MoveAxis.hor, 4, stopAtPos: true);
         go.SetActive(true);
 
         float maxX = 0;
@@ -43,8 +42,7 @@ public class EngineScriptsTests : EngineTest
         Assert.InRange(maxX, 2f, 2.5f);
         Assert.InRange(go.transform.position.x, 0f, 1.5f);
         Engine.Run(1.5f, 0.1f);
-        Assert.InRange(go.transform.position.x, -0.25f, 2.5f);
-        Assert.True(go.transform.position.x > 0.1f);
+        Assert.InRange(go.transform.position.x, 0.1f, 2.5f);
     }
 
     [Fact]

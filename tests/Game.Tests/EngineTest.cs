@@ -13,6 +13,7 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
         Engine.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
         PlayerGlobalSettings.instance = null;
+        DailyQuestData.Instance.statistics.Clear();
     }
 
     public void Dispose()

@@ -6,46 +6,20 @@ using Ragdoll.Settings;
 using Ragdoll.Upgrades;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using UnityEngine.UI.Extensions.CharacterStore;
 using UnityEngine.UI.Extensions.Managers;
 using Xunit;
 
 public class MatchmakingTests : EngineTest
 {
-    LevelManager levels;
-    Launcher launcher;
-    AvatarManager avatars;
-    int menus;
+    static LevelManager levels => Object.FindObjectOfType<LevelManager>();
+    static Launcher launcher => Object.FindObjectOfType<Launcher>();
+    static AvatarManager avatars => Object.FindObjectOfType<AvatarManager>();
 
-    /// <summary>The menu as the scene holds it, loaded through the boot object.</summary>
-    void Menu()
+    /// <summary>The start's menu, loaded through its boot object.</summary>
+    static void Menu()
     {
-        var settings = Asset<GameSettings>();
-        settings.OverallMultiVersion = "7";
-        settings.timeToLoadSingle = 5;
-        settings.delayBeforeSceneLoad = 0.5f;
-        settings.botLevels = new[] { "Level1" };
-        settings.pvpLevels.sceneNames = new[] { "PvP1", "PvP2" };
-        Core(settings);
-        var bots = Asset<BotSkinManager>();
-        bots.bots = new[] { Asset<CharacterObject>() };
-        bots.bots[0].characterType = CharacterStore.HeroType.Rick;
-        Engine.AddResource("BotSkinManager", bots);
-        AddScenes("Level1", "PvP1", "PvP2");
-        Engine.AddScene("Menu", () =>
-        {
-            menus++;
-            GameObject go = Inactive("Launcher");
-            go.AddComponent<PhotonView>();
-            launcher = go.AddComponent<Launcher>();
-            launcher.settings = Asset<ServerSettings>();
-            levels = go.AddComponent<LevelManager>();
-            levels.searchPanel = new GameObject("Searching");
-            avatars = go.AddComponent<AvatarManager>();
-            avatars.avatars = new[] { Add<Text>("Me"), Add<Text>("Them") };
-            go.SetActive(true);
-        });
+        Program.Boot();
+        GlobalController.instance.gameSettings.timeToLoadSingle = 5;
         SceneManager.LoadScene("Menu");
         Engine.Step();
     }
@@ -60,7 +34,7 @@ public class MatchmakingTests : EngineTest
         levels.PlayGame(1);
         Assert.True(StaticSettings.IsThisGameThisBot);
         Assert.Equal(3, UpgradesData.Instance.otherPlayer.health);
-        Engine.Run(0.4f);
+        Engine.Run(0.9f);
         Assert.Equal("Menu", Scene);
         Engine.Run(0.2f);
         Assert.Equal("Level1", Scene);
@@ -73,7 +47,7 @@ public class MatchmakingTests : EngineTest
         PlayerGlobalSettings.Instance.LoadSelectedCharacter();
         levels.PlayGame(2);
         Engine.Run(0.1f);
-        Assert.Equal("7", PhotonNetwork.GameVersion);
+        Assert.Equal("1", PhotonNetwork.GameVersion);
         Assert.True(PhotonNetwork.InRoom && PhotonNetwork.IsMasterClient);
         Assert.Equal("Man", avatars.avatars[0].text);
 
@@ -86,8 +60,8 @@ public class MatchmakingTests : EngineTest
         Assert.Equal("Witcher", avatars.avatars[1].text);
         Assert.Equal(9, UpgradesData.Instance.otherPlayer.damage);
         Assert.False(PhotonNetwork.CurrentRoom.IsOpen);
-        Engine.Run(0.6f);
-        Assert.Equal("PvP1", Scene);
+        Engine.Run(1.1f);
+        Assert.Equal("Level1", Scene);
     }
 
     [Fact]
@@ -98,8 +72,8 @@ public class MatchmakingTests : EngineTest
         Engine.Run(5.1f);
         Assert.False(PhotonNetwork.IsConnected);
         Assert.True(StaticSettings.IsThisGameThisBot && PlayerGlobalSettings.Instance.isFromPvp);
-        Assert.Equal(CharacterStore.HeroType.Rick, BotSkinManager.GetBotObject().currentBot.characterType);
-        Engine.Run(0.6f);
+        Assert.NotNull(BotSkinManager.GetBotObject().currentBot);
+        Engine.Run(1.1f);
         Assert.Equal("Level1", Scene);
     }
 
@@ -109,21 +83,24 @@ public class MatchmakingTests : EngineTest
         Menu();
         levels.PlayGame(2);
         Engine.Run(0.1f);
-        launcher.BackButton();
+        Launcher first = launcher;
+        first.BackButton();
         Assert.False(levels.searchPanel.activeSelf);
         Engine.Run(0.05f);
-        Assert.Equal(2, menus);
+        Assert.True(first == null && launcher != null);
         Assert.False(PhotonNetwork.IsConnected);
 
         levels.PlayGame(2);
         Engine.Run(0.1f);
+        Launcher second = launcher;
         PhotonServer.TimeOut();
         Engine.Run(0.05f);
-        Assert.Equal(3, menus);
+        Assert.True(second == null && launcher != null);
 
-        launcher.BackButton();
+        Launcher offline = launcher;
+        offline.BackButton();
         Engine.Step();
-        Assert.Equal(4, menus);
+        Assert.True(offline == null);
     }
 
     [Fact]
