@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Player;
 
 /// <summary>
 /// Hammer special: hides the owner's gun while active, drives toward target, and spawns one hit

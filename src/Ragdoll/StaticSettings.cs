@@ -1,0 +1,8 @@
+namespace Ragdoll.Settings
+{
+    public static class StaticSettings
+    {
+        public static bool IsThisGameThisBot;
+        public static bool IsGameStarted;
+    }
+}
