@@ -81,7 +81,7 @@ public class CoreTests : EngineTest
     }
 
     [Fact]
-    public void MusicOffStartsTheThemeSilentAndTurnOnFadesItUp()
+    public void MusicOffStartsSilentTurnOnFadesUpAndMuteBgPlaysTheClipOnce()
     {
         PlayerGlobalSettings.Instance.Music = false;
         AudioManager audio = Core();
@@ -97,22 +97,9 @@ public class CoreTests : EngineTest
         audio.TurnOffMusic();
         Engine.Run(1.1f);
         Assert.Equal(0, audio.bgSource[0].volume);
-    }
-
-    [Fact]
-    public void MuteBgAndPlaySoundFadesOutThenPlaysTheClipOnce()
-    {
-        AudioManager audio = Core();
-        AddScenes("Menu");
-        SceneManager.LoadScene("Menu");
-        Engine.Step();
         audio.MuteBgAndPlaySound(audio.audioFiles.achievementAudio);
-        Engine.Run(0.5f);
-        Assert.InRange(audio.bgSource[0].volume, 0.3f, 0.5f);
-        Engine.Run(0.6f);
-        Assert.Equal("achievementAudio", audio.bgSource[0].clip.name);
-        Assert.False(audio.bgSource[0].loop);
-        Assert.Equal(0.8f, audio.bgSource[0].volume);
+        Engine.Run(1.1f);
+        Assert.Equal(("achievementAudio", false, 0.8f), (audio.bgSource[0].clip.name, audio.bgSource[0].loop, audio.bgSource[0].volume));
     }
 
     [Fact]

@@ -52,23 +52,15 @@ public class EngineScriptsTests : EngineTest
         go.AddComponent<SpriteRenderer>();
         LightsRotation lights = go.AddComponent<LightsRotation>();
         lights.rotCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(100, 1));
-        lights.timeMod = 1;
-        lights.curveMod = 90;
-        lights.horCurveMod = 3;
-        lights.verSpeed = 1;
-        lights.maxY = 100;
+        (lights.timeMod, lights.curveMod, lights.horCurveMod, lights.verSpeed, lights.maxY) = (1, 90, 3, 1, 100);
         go.SetActive(true);
 
         Engine.Run(2.5f, 0.1f);
-        Vector3 up = go.transform.up;
-        Assert.Equal(-1, up.x, 3);
-        Assert.InRange(go.transform.position.x, -2f + 3 - 3f, 2f + 3);
-        float alpha = go.GetComponent<SpriteRenderer>().color.a;
-        Assert.InRange(alpha, 0.3f, 0.8f);
+        Assert.Equal(-1, go.transform.up.x, 3);
+        Assert.InRange(go.transform.position.x, 1f, 5f);
+        Assert.InRange(go.GetComponent<SpriteRenderer>().color.a, 0.3f, 0.8f);
 
-        lights.curveMod = 0;
-        lights.horCurveMod = 0;
-        lights.maxY = 0.5f;
+        (lights.curveMod, lights.horCurveMod, lights.maxY) = (0, 0, 0.5f);
         go.transform.position = new Vector3(0, 0.4f, 0);
         Engine.Run(0.2f, 0.1f);
         Assert.Equal(0, go.transform.position.y, 3);
@@ -106,8 +98,7 @@ public class EngineScriptsTests : EngineTest
         StarsMaterialAnimator stars = go.AddComponent<StarsMaterialAnimator>();
         stars.mat = new[] { early, late };
         stars.curve = AnimationCurve.Linear(0, 0, 10, 1);
-        stars.timeMod = new[] { 1f, 1f };
-        stars.delay = new[] { 0f, 5f };
+        (stars.timeMod, stars.delay) = (new[] { 1f, 1f }, new[] { 0f, 5f });
         go.SetActive(true);
 
         Engine.Run(3f, 0.1f);

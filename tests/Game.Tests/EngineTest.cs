@@ -5,7 +5,6 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts in a fresh world of the engine stand-in.</summary>
 public abstract class EngineTest : IDisposable
 {
     protected EngineTest()
