@@ -422,7 +422,10 @@ namespace UnityEngine
 
         internal void Sleep()
         {
-            (this as MonoBehaviour)?.StopAllCoroutinesOnDeactivate(!gameObject.Live);
+            if (!gameObject.Live)
+            {
+                (this as MonoBehaviour)?.StopAllCoroutines();
+            }
             if (enabledCalled)
             {
                 enabledCalled = false;
@@ -495,14 +498,6 @@ namespace UnityEngine
                 c.done = true;
             }
             coroutines.Clear();
-        }
-
-        internal void StopAllCoroutinesOnDeactivate(bool deactivated)
-        {
-            if (deactivated)
-            {
-                StopAllCoroutines();
-            }
         }
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
