@@ -26,6 +26,7 @@ namespace UnityEngine.UI.Extensions.Managers
         /// </summary>
         public void Cansel(bool toMenu)
         {
+            PlayerGlobalSettings.Instance.isFromPvp = false;
             searchPanel.SetActive(false);
             if (toMenu)
             {

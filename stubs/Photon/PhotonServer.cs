@@ -54,6 +54,16 @@ namespace Photon.Pun
             PhotonNetwork.Post(() => view.Execute(methodName, args ?? new object[0]));
         }
 
+        // The remote master loads a level; the local player follows only with AutomaticallySyncScene on.
+        public static void LoadLevel(string levelName)
+        {
+            LocalRoom();
+            if (PhotonNetwork.AutomaticallySyncScene)
+            {
+                PhotonNetwork.Post(() => PhotonNetwork.LoadLevel(levelName));
+            }
+        }
+
         public static void TimeOut() => PhotonNetwork.Drop(DisconnectCause.ClientTimeout);
 
         static Room LocalRoom() => PhotonNetwork.CurrentRoom ?? throw new InvalidOperationException("The local player is in no room");

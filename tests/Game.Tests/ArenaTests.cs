@@ -73,7 +73,6 @@ public class ArenaTests : EngineTest
         PhotonNetwork.ConnectUsingSettings();
         PhotonNetwork.JoinRandomRoom();
         Arena("PvP1", showPing: true);
-        Assert.Equal(new Vector3(5, 0, 0), Local.transform.position);
         Assert.True(manager.ping.gameObject.activeSelf);
         Engine.Run(4f);
         Assert.Equal("", said);

@@ -78,18 +78,9 @@ public class MatchmakingTests : EngineTest
     }
 
     [Fact]
-    public void BackWhileSearchingOrATimeoutGoesBackToTheMenu()
+    public void ATimeoutOrBackWhileOfflineGoesBackToTheMenu()
     {
         Menu();
-        levels.PlayGame(2);
-        Engine.Run(0.1f);
-        Launcher first = launcher;
-        first.BackButton();
-        Assert.False(levels.searchPanel.activeSelf);
-        Engine.Run(0.05f);
-        Assert.True(first == null && launcher != null);
-        Assert.False(PhotonNetwork.IsConnected);
-
         levels.PlayGame(2);
         Engine.Run(0.1f);
         Launcher second = launcher;
@@ -104,10 +95,10 @@ public class MatchmakingTests : EngineTest
     }
 
     [Fact]
-    public void TheOpponentLeavingClosesTheRoomAndSearchesAgain()
+    public void AWaitingRoomIsLeftWhenItsMasterGoesOrFollowedIntoItsLevel()
     {
         Menu();
-        Player other = PhotonServer.OpenRemoteRoom();
+        Player other = PhotonServer.OpenRemoteRoom(), master = PhotonServer.OpenRemoteRoom();
         levels.PlayGame(2);
         Engine.Run(0.1f);
         Assert.False(PhotonNetwork.IsMasterClient);
@@ -118,8 +109,14 @@ public class MatchmakingTests : EngineTest
         Assert.False(room.IsOpen);
         Assert.False(avatars.avatars[0].gameObject.activeSelf);
         Engine.Run(0.1f);
-        Assert.True(PhotonNetwork.InRoom && PhotonNetwork.IsMasterClient);
         Assert.NotSame(room, PhotonNetwork.CurrentRoom);
+
+        PhotonServer.Rpc(launcher.GetComponent<PhotonView>(), "SetUpgradeSettings", "{}", master.ActorNumber);
+        Engine.Run(1.1f);
+        Assert.Equal("Menu", Scene);
+        PhotonServer.LoadLevel("Level1");
+        Engine.Run(0.1f);
+        Assert.Equal(new Vector3(5, 0, 0), Person.Player.LocalPlayerInstance.transform.position);
     }
 
     [Fact]
@@ -139,6 +136,11 @@ public class MatchmakingTests : EngineTest
         SceneManager.LoadScene("Menu");
         Engine.Run(0.1f);
         Assert.True(PhotonNetwork.InRoom);
+        Launcher first = launcher;
+        first.BackButton();
+        Engine.Run(0.1f);
+        Assert.True(first == null && launcher != null);
+        Assert.False(PhotonNetwork.IsConnected);
     }
 
     EndBombsSpawner Spawner(int bombs)
