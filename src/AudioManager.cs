@@ -170,6 +170,8 @@ public class AudioManager : MonoBehaviour
     {
         if (clip != null && PlayerGlobalSettings.Instance.Sound)
         {
+            if (drumSource != null)
+                Destroy(drumSource.gameObject);
             GameObject drumEffectSound = new GameObject("Drums Effect Sound");
             drumSource = drumEffectSound.AddComponent<AudioSource>();
             drumSource.clip = clip;

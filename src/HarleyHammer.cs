@@ -143,16 +143,22 @@ public class HarleyHammer : MonoBehaviour
                 hitEffect = ObjectPooler.instance.GetPooledObject(
                     GlobalController.instance.gameSettings.specials.harleyHit,
                     Vector3.zero,default(Quaternion));
-                hitEffect.transform.position = other.GetContact(0).point;
-                hitEffect.SetActive(true);
+                if(hitEffect != null)
+                {
+                    hitEffect.transform.position = other.GetContact(0).point;
+                    hitEffect.SetActive(true);
+                }
             }
             else
             {
                 hitEffect = ObjectPooler.instance.GetPooledObject(
                     GlobalController.instance.gameSettings.specials.harleyGround,
                     Vector3.zero,default(Quaternion));
-                hitEffect.transform.position = other.GetContact(0).point;
-                hitEffect.SetActive(true);
+                if(hitEffect != null)
+                {
+                    hitEffect.transform.position = other.GetContact(0).point;
+                    hitEffect.SetActive(true);
+                }
             }
             // Stops the force ramp and stills the body, then hides the hammer 0.1 s later.
             Invoke("Disable",0.1f);

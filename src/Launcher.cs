@@ -124,8 +124,8 @@ public class Launcher : MonoBehaviourPunCallbacks, IMatchmakingCallbacks
         {
             PhotonNetwork.IsMessageQueueRunning = true;
 
-            // When connected but not in a lobby, no join is issued here.
-            if (PhotonNetwork.InLobby)
+            // Joins only once back on the master server; until then OnConnectedToMaster joins.
+            if (PhotonNetwork.IsConnectedAndReady && !PhotonNetwork.InRoom)
             {
                 PhotonNetwork.JoinRandomRoom();
             }
@@ -326,8 +326,8 @@ public class Launcher : MonoBehaviourPunCallbacks, IMatchmakingCallbacks
 
     void Update()
     {
-        // The timer grows while CountOfPlayersInRooms is below 2.
-        if (PhotonNetwork.IsConnected && PhotonNetwork.CountOfPlayersInRooms < MaxPlayersPerRoom)
+        // The timer grows while the player has no room yet or waits alone in one.
+        if (PhotonNetwork.IsConnected && (!PhotonNetwork.InRoom || PhotonNetwork.CurrentRoom.PlayerCount < MaxPlayersPerRoom))
         {
             timeToLoadSingle += Time.deltaTime;
         }

@@ -53,7 +53,7 @@ public class LightsRotation : MonoBehaviour
                 ChangeScale();
                 ChangePos();
                 ChangeDelay();
-                time = 0;
+                delay += Time.time;
             }
         }
     }

@@ -153,11 +153,10 @@ public class SpecialsCon : MonoBehaviour
             levelBounds = GameObject.FindGameObjectWithTag("levelBounds")
             .GetComponent<PolygonCollider2D>();
         }
-        // The extremes start at 0, so the box always contains the world origin.
-        float xMin = 0;
-        float yMin = 0;
-        float xMax = 0;
-        float yMax = 0;
+        float xMin = float.MaxValue;
+        float yMin = float.MaxValue;
+        float xMax = float.MinValue;
+        float yMax = float.MinValue;
         foreach (Vector2 point in levelBounds.points)
         {
             Vector2 wPos = levelBounds.transform.TransformPoint(point);

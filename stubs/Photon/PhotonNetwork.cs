@@ -24,7 +24,7 @@ namespace Photon.Pun
             {
                 targets.Clear();
                 queue.Clear();
-                IsConnected = false;
+                IsConnected = IsConnectedAndReady = false;
                 IsMessageQueueRunning = true;
                 CurrentRoom = null;
                 LocalPlayer = new Player();
@@ -32,12 +32,12 @@ namespace Photon.Pun
         }
 
         public static bool IsConnected { get; private set; }
+        // False until the master server is reached, and again while leaving a room.
+        public static bool IsConnectedAndReady { get; private set; }
         public static Room CurrentRoom { get; private set; }
         public static Player LocalPlayer { get; private set; } = new Player();
         public static bool InRoom => CurrentRoom != null;
-        public static bool InLobby => false;
         public static bool IsMasterClient => LocalPlayer.IsMasterClient;
-        public static int CountOfPlayersInRooms => PhotonServer.CountPlayers();
 
         // In process a message takes one frame to arrive.
         public static int GetPing() => IsConnected ? (int)Math.Round(Time.unscaledDeltaTime * 1000f) : 0;
@@ -49,7 +49,7 @@ namespace Photon.Pun
                 return false;
             }
             IsConnected = true;
-            Post(() => Call<MonoBehaviourPunCallbacks>(t => t.OnConnectedToMaster()));
+            Post(ToMaster);
             return true;
         }
 
@@ -90,9 +90,16 @@ namespace Photon.Pun
             }
             PhotonServer.Leave(LocalPlayer);
             CurrentRoom = null;
+            IsConnectedAndReady = false;
             Post(() => Call<IMatchmakingCallbacks>(t => t.OnLeftRoom()));
-            Post(() => Call<MonoBehaviourPunCallbacks>(t => t.OnConnectedToMaster()));
+            Post(ToMaster);
             return true;
+        }
+
+        static void ToMaster()
+        {
+            IsConnectedAndReady = true;
+            Call<MonoBehaviourPunCallbacks>(t => t.OnConnectedToMaster());
         }
 
         public static void Disconnect() => Drop(DisconnectCause.DisconnectByClientLogic);
@@ -104,7 +111,7 @@ namespace Photon.Pun
             {
                 PhotonServer.Leave(LocalPlayer);
                 CurrentRoom = null;
-                IsConnected = false;
+                IsConnected = IsConnectedAndReady = false;
                 queue.Clear();
                 Post(() => Call<MonoBehaviourPunCallbacks>(t => t.OnDisconnected(cause)));
             }

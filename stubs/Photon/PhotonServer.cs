@@ -1,7 +1,6 @@
 // Stand-in for the Photon cloud: the in-process game server and the opponent a host plays, for runs and tests.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Photon.Realtime;
 using UnityEngine;
 
@@ -67,8 +66,6 @@ namespace Photon.Pun
         public static void TimeOut() => PhotonNetwork.Drop(DisconnectCause.ClientTimeout);
 
         static Room LocalRoom() => PhotonNetwork.CurrentRoom ?? throw new InvalidOperationException("The local player is in no room");
-
-        internal static int CountPlayers() => rooms.Sum(r => r.players.Count);
 
         internal static Room Find() => rooms.Find(r => r.IsOpen && r.IsVisible && r.players.Count < r.maxPlayers);
 

@@ -21,6 +21,7 @@ namespace Photon.Realtime
 
         public bool IsOpen { get; set; } = true;
         public bool IsVisible { get; set; } = true;
+        public int PlayerCount => players.Count;
     }
 
     public class RoomOptions

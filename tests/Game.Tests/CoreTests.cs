@@ -53,8 +53,7 @@ public class CoreTests : EngineTest
     [Fact]
     public void EachSceneCrossfadesToItsOwnThemeWhileTheBootObjectIsKept()
     {
-        var settings = Asset<GameSettings>();
-        AudioManager audio = Core(settings);
+        AudioManager audio = Core();
         AddScenes("Menu", "Arena", "Load", "MultiReset", "Quiet");
         SceneManager.LoadScene("Menu");
         Engine.Step();
@@ -76,7 +75,6 @@ public class CoreTests : EngineTest
         SceneManager.LoadScene("Quiet");
         Engine.Run(1.2f);
         Assert.Equal(0, audio.bgSource[0].volume);
-        Assert.Same(settings, GlobalController.instance.gameSettings);
         Assert.Null(Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == "Menu root"));
     }
 

@@ -69,7 +69,9 @@ public class MatchmakingTests : EngineTest
     {
         Menu();
         levels.PlayGame(2);
-        Engine.Run(5.1f);
+        Engine.Run(0.1f);
+        PhotonServer.OpenRemoteRoom();
+        Engine.Run(5f);
         Assert.False(PhotonNetwork.IsConnected);
         Assert.True(StaticSettings.IsThisGameThisBot && PlayerGlobalSettings.Instance.isFromPvp);
         Assert.NotNull(BotSkinManager.GetBotObject().currentBot);
