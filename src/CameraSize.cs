@@ -16,7 +16,7 @@ public class CameraSize : MonoBehaviour
 
         fr = cam.GetCinemachineComponent<CinemachineFramingTransposer>();
 
-        fr.m_MaximumOrthoSize = (float)levelWidth * Screen.height / Screen.width;
+        fr.m_MaximumOrthoSize = levelWidth * Screen.height / Screen.width;
         fr.m_MinimumOrthoSize = fr.m_MaximumOrthoSize / 2 - minMaxDelta;
     }
 }
