@@ -131,30 +131,30 @@ public class AchievementConstruct : MonoBehaviour
 
         // Tiers 2 and 3 show progress within their own segment, clamped to 0..segment length.
         float current2 = currentInfo.currentPoints - currentInfo.t1Pts;
-        float second2 = currentInfo.t2Pts - currentInfo.t1Pts;
+        float segment2 = currentInfo.t2Pts - currentInfo.t1Pts;
         if(current2 < 0)
         {
             current2 = 0;
         }
-        if(current2 > second2)
+        if(current2 > segment2)
         {
-            current2 = second2;
+            current2 = segment2;
         }
-        tier2.totalPts.text = current2 + "/" + second2;
-        tier2.progress.fillAmount = current2 / second2;
+        tier2.totalPts.text = current2 + "/" + segment2;
+        tier2.progress.fillAmount = current2 / segment2;
 
         float current3 = currentInfo.currentPoints - currentInfo.t2Pts;
-        float second3 = currentInfo.t3Pts - currentInfo.t2Pts;
+        float segment3 = currentInfo.t3Pts - currentInfo.t2Pts;
         if(current3 < 0)
         {
             current3 = 0;
         }
-        if(current3 > second3)
+        if(current3 > segment3)
         {
-            current3 = second3;
+            current3 = segment3;
         }
-        tier3.totalPts.text = current3 + "/" + second3;
-        tier3.progress.fillAmount = current3 / second3;
+        tier3.totalPts.text = current3 + "/" + segment3;
+        tier3.progress.fillAmount = current3 / segment3;
     }
 
     private void SetTier1Buttons()
